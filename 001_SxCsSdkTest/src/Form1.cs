@@ -6,7 +6,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using SxDotNet;
 
-namespace SxCsSdkTest
+namespace CsdkTester
 {
 	public class Form1 : System.Windows.Forms.Form
 	{
@@ -171,7 +171,7 @@ namespace SxCsSdkTest
             if (checkBoxCooler.Checked) {
                 checkBoxCooler.Text = "ON";
                 setPointChanged = true;
-            } else checkBoxCooler.Text = "OFF";
+            } else { checkBoxCooler.Text = "OFF"; setPointChanged = true; }
         }
         private UInt16 normalisedTemperature = 2730;
         private bool setPointChanged = true;
@@ -289,6 +289,7 @@ namespace SxCsSdkTest
                 abortExposure = false;
                 labelGetTime.Text = "Time remaining = 0 ms";
                 textBoxInfo.Text += "Exposure Aborted\r\n";
+                return;
             }
             result = sxUtilities.getTimer(cameraImageData[selectedCamera].camHandle);
             if (result == 0)

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 namespace CsdkTester {
     static class Program {
@@ -17,6 +18,9 @@ namespace CsdkTester {
             Application.Run( mainForm );
         }
    }
+}
+
+namespace SxDotNet {
 
     public class SxSDKAccess {
         // Windows.
@@ -227,6 +231,12 @@ namespace CsdkTester {
         private const byte model_H825 = 59;
         private const byte model_H825C = 187;
 
+        public string dllVersion = typeof( sxInfo ).Assembly.GetName().Version.ToString();
+
+        public static UInt32 getUsbVersion() {
+            return SxSDKAccess.sxGetDLLVersion();
+        }
+
         public static string getModelName( int modelNumber ) {
             switch ( modelNumber ) {
                 case model_MX5: return "MX5";
@@ -364,6 +374,104 @@ namespace CsdkTester {
         public float setPoint = 0.0F;
         public float currentTemperature = 20.0F;
         public int result = 0;
+    }
+
+    public class sxUtilities {
+        private const float zeroCelsius = 2730.0F; // temperatures in tenths of a kelvin
+
+        public static int openShutter( IntPtr camHandle ) {
+            return SxSDKAccess.sxSetShutter( camHandle, 1 );
+        }
+
+        public static int closeShutter( IntPtr camHandle ) {
+            return SxSDKAccess.sxSetShutter( camHandle, 0 );
+        }
+
+        public static void cooler( sxCoolerPack pack ) {
+            IntPtr statusPtr = Marshal.AllocHGlobal( 1 );
+            IntPtr tempPtr = Marshal.AllocHGlobal( 2 );
+            try {
+                UInt16 setTemp = (UInt16)Math.Round( pack.setPoint * 10.0F + zeroCelsius );
+                pack.result = SxSDKAccess.sxSetCooler( pack.camHandle, (byte)( pack.coolerON ? 1 : 0 ), setTemp, statusPtr, tempPtr );
+                pack.coolerState = Marshal.ReadByte( statusPtr ) != 0;
+                pack.currentTemperature = toCelsius( tempPtr );
+            }
+            finally {
+                Marshal.FreeHGlobal( statusPtr );
+                Marshal.FreeHGlobal( tempPtr );
+            }
+        }
+
+        public static float coolerTemp( IntPtr camHandle ) {
+            IntPtr statusPtr = Marshal.AllocHGlobal( 1 );
+            IntPtr tempPtr = Marshal.AllocHGlobal( 2 );
+            try {
+                SxSDKAccess.sxGetCoolerTemp( camHandle, statusPtr, tempPtr );
+                return toCelsius( tempPtr );
+            }
+            finally {
+                Marshal.FreeHGlobal( statusPtr );
+                Marshal.FreeHGlobal( tempPtr );
+            }
+        }
+
+        private static float toCelsius( IntPtr tempPtr ) {
+            return ( (UInt16)Marshal.ReadInt16( tempPtr ) - zeroCelsius ) / 10.0F;
+        }
+
+        public static UInt32 getTimer( IntPtr camHandle ) {
+            return SxSDKAccess.sxGetTimer( camHandle );
+        }
+
+        public static int setTimer( IntPtr camHandle, UInt32 msec ) {
+            return (int)SxSDKAccess.sxSetTimer( camHandle, msec );
+        }
+    }
+
+    public class sxImage {
+        // The pack's area is binned; the driver's is in CCD pixels.
+        public static int makeImage( sxExposurePack pack, ref UInt16[] pixels ) {
+            if ( pack.useGated ) SxSDKAccess.sxExposePixelsGated( pack.camHandle, pack.flags, camIndex( pack ), ccdX( pack, pack.xOffset ), ccdY( pack, pack.yOffset ),
+                ccdX( pack, pack.imageWidth ), ccdY( pack, pack.imageHeight ), pack.xBin, pack.yBin, pack.exposureTime );
+            else SxSDKAccess.sxExposePixels( pack.camHandle, pack.flags, camIndex( pack ), ccdX( pack, pack.xOffset ), ccdY( pack, pack.yOffset ),
+                ccdX( pack, pack.imageWidth ), ccdY( pack, pack.imageHeight ), pack.xBin, pack.yBin, pack.exposureTime );
+            return readPixels( pack, pixels );
+        }
+
+        public static int makeExposure( sxExposurePack pack, Boolean fast ) {
+            int result = SxSDKAccess.sxClearPixels( pack.camHandle, pack.flags, camIndex( pack ) );
+            SxSDKAccess.sxSetTimer( pack.camHandle, pack.exposureTime );
+            if ( fast ) while ( SxSDKAccess.sxGetTimer( pack.camHandle ) > 0 ) Thread.Sleep( 1 );
+            return result;
+        }
+
+        public static int readImage( sxExposurePack pack, ref UInt16[] pixels ) {
+            SxSDKAccess.sxLatchPixels( pack.camHandle, pack.flags, camIndex( pack ), ccdX( pack, pack.xOffset ), ccdY( pack, pack.yOffset ),
+                ccdX( pack, pack.imageWidth ), ccdY( pack, pack.imageHeight ), pack.xBin, pack.yBin );
+            return readPixels( pack, pixels );
+        }
+
+        private static UInt16 camIndex( sxExposurePack pack ) {
+            return (UInt16)( pack.useGuider ? 1 : 0 );
+        }
+
+        private static UInt16 ccdX( sxExposurePack pack, ushort binned ) {
+            return (UInt16)( binned * pack.xBin );
+        }
+
+        private static UInt16 ccdY( sxExposurePack pack, ushort binned ) {
+            return (UInt16)( binned * pack.yBin );
+        }
+
+        private static int readPixels( sxExposurePack pack, UInt16[] pixels ) {
+            GCHandle pinned = GCHandle.Alloc( pixels, GCHandleType.Pinned );
+            try {
+                return SxSDKAccess.sxReadPixels( pack.camHandle, pinned.AddrOfPinnedObject(), (UInt32)( pack.imageWidth * pack.imageHeight ) );
+            }
+            finally {
+                pinned.Free();
+            }
+        }
     }
 
     public struct t_sxccd_params {
