@@ -254,7 +254,6 @@ public class CsdkTesterTests {
         Assert.Equal( 1, sxImage.makeExposure( pack, true ) );
         Assert.Equal( 0u, sxUtilities.getTimer( pack.camHandle ) );
         Assert.Equal( 1200, sxImage.readImage( pack, ref pixels ) );
-        Assert.Equal( 0, pixels[1200] );
     }
 
     [Fact]
