@@ -429,12 +429,13 @@ namespace SxDotNet {
     }
 
     public class sxImage {
+        private delegate Int32 exposeFunction( IntPtr sxHandle, UInt16 flags, UInt16 camIndex, UInt16 xoffset, UInt16 yoffset, UInt16 width, UInt16 height, UInt16 xbin, UInt16 ybin, UInt32 msec );
+
         // The pack's area is binned; the driver's is in CCD pixels.
         public static int makeImage( sxExposurePack pack, ref UInt16[] pixels ) {
-            if ( pack.useGated ) SxSDKAccess.sxExposePixelsGated( pack.camHandle, pack.flags, camIndex( pack ), ccdX( pack, pack.xOffset ), ccdY( pack, pack.yOffset ),
-                ccdX( pack, pack.imageWidth ), ccdY( pack, pack.imageHeight ), pack.xBin, pack.yBin, pack.exposureTime );
-            else SxSDKAccess.sxExposePixels( pack.camHandle, pack.flags, camIndex( pack ), ccdX( pack, pack.xOffset ), ccdY( pack, pack.yOffset ),
-                ccdX( pack, pack.imageWidth ), ccdY( pack, pack.imageHeight ), pack.xBin, pack.yBin, pack.exposureTime );
+            exposeFunction expose = pack.useGated ? (exposeFunction)SxSDKAccess.sxExposePixelsGated : SxSDKAccess.sxExposePixels;
+            expose( pack.camHandle, pack.flags, camIndex( pack ), ccd( pack.xOffset, pack.xBin ), ccd( pack.yOffset, pack.yBin ),
+                ccd( pack.imageWidth, pack.xBin ), ccd( pack.imageHeight, pack.yBin ), pack.xBin, pack.yBin, pack.exposureTime );
             return readPixels( pack, pixels );
         }
 
@@ -446,8 +447,8 @@ namespace SxDotNet {
         }
 
         public static int readImage( sxExposurePack pack, ref UInt16[] pixels ) {
-            SxSDKAccess.sxLatchPixels( pack.camHandle, pack.flags, camIndex( pack ), ccdX( pack, pack.xOffset ), ccdY( pack, pack.yOffset ),
-                ccdX( pack, pack.imageWidth ), ccdY( pack, pack.imageHeight ), pack.xBin, pack.yBin );
+            SxSDKAccess.sxLatchPixels( pack.camHandle, pack.flags, camIndex( pack ), ccd( pack.xOffset, pack.xBin ), ccd( pack.yOffset, pack.yBin ),
+                ccd( pack.imageWidth, pack.xBin ), ccd( pack.imageHeight, pack.yBin ), pack.xBin, pack.yBin );
             return readPixels( pack, pixels );
         }
 
@@ -455,12 +456,8 @@ namespace SxDotNet {
             return (UInt16)( pack.useGuider ? 1 : 0 );
         }
 
-        private static UInt16 ccdX( sxExposurePack pack, ushort binned ) {
-            return (UInt16)( binned * pack.xBin );
-        }
-
-        private static UInt16 ccdY( sxExposurePack pack, ushort binned ) {
-            return (UInt16)( binned * pack.yBin );
+        private static UInt16 ccd( ushort binned, ushort bin ) {
+            return (UInt16)( binned * bin );
         }
 
         private static int readPixels( sxExposurePack pack, UInt16[] pixels ) {
