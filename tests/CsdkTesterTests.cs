@@ -257,6 +257,11 @@ public class CsdkTesterTests {
     }
 
     [Fact]
+    public void UltraStarCModelNumberNamesTheUltraStarC() {
+        Assert.Equal( sxModels.nameUltraStarC, sxInfo.getModelName( sxModels.UltraStarC ) );
+    }
+
+    [Fact]
     public void InfoPackReadsFeatureBitsAndAsksForTheBuildFromFirmware1_16() {
         IntPtr[] handles = OpenCameras();
         sxInfoPack h694 = sxInfo.readInfoPack( handles[0] );

@@ -162,7 +162,7 @@ namespace SxDotNet {
         public const int UltraStar  = 60;
         public const string nameUltraStar = "UltraStar";
 
-		public const int UltraStarC  = 187;
+		public const int UltraStarC  = 188;
 		public const string nameUltraStarC = "UltraStarC";
 
         public const int MX5   = 69;
