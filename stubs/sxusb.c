@@ -3,7 +3,8 @@
  * maker's driver and talks to no hardware. It simulates the cameras that the
  * programs in this repository drive (an H694 with cooler and shutter, and a
  * LodeStar guider), written from the programs' own DllImports and comments.
- * SXUSB_CAMERAS (0 to 2, default 2) says how many are plugged in at each sxOpen.
+ * SXUSB_CAMERAS (0 to 2, default 2) says how many are plugged in at each sxOpen;
+ * SXUSB_UNREADABLE (a camera's index) makes that camera's parameters read fail.
  */
 #include <math.h>
 #include <stdint.h>
@@ -104,8 +105,9 @@ uint32_t sxGetDLLVersion(void)
 uint32_t sxGetCameraParams(void *handle, uint16_t camIndex, struct ccd_params *params)
 {
     struct camera *cam = camera_of(handle);
+    const char *unreadable = getenv("SXUSB_UNREADABLE");
     (void)camIndex;
-    if (!cam) return 0;
+    if (!cam || (unreadable && atoi(unreadable) == cam - cameras)) return 0;
     *params = cam->model->params;
     return 1;
 }

@@ -40,6 +40,8 @@ public class CsdkTesterTests {
             Assert.Equal( "DLL Version 1.0.0.0", Label( form, "label2" ) );
             Assert.Equal( "USB:DLL Version 1.3.7", Label( form, "label3" ) );
             Assert.Equal( "2000 ms", Label( form, "labelSetTime" ) );
+            foreach ( string button in new[] { "buttontakeImage", "buttonExpRead", "buttonGated" } ) Ui.Click( form, button );
+            Assert.Equal( "", Ui.Info( form ) );
         }
     }
 
@@ -83,6 +85,26 @@ public class CsdkTesterTests {
             Assert.EndsWith( "selectedCamera = 1\r\nhasShutter = False\r\nName = LodeStar\r\n", Ui.Info( form ) );
             Assert.False( Ui.Get<Button>( form, "buttonShutter" ).Enabled );
             Assert.False( cooler.Enabled );
+        }
+    }
+
+    [Fact]
+    public void SelectingPassesOverACameraWhoseInfoReadFailed() {
+        Environment.SetEnvironmentVariable( "SXUSB_UNREADABLE", "0" );
+        try {
+            using ( Form1 form = Shown() ) {
+                Ui.Click( form, "buttonConnect" );
+                ComboBox cameras = Ui.Get<ComboBox>( form, "comboBoxCamera" );
+                Assert.Equal( new object[] { "LodeStar" }, cameras.Items.Cast<object>() );
+                cameras.SelectedIndex = 0;
+                Assert.EndsWith( "selectedCamera = 1\r\nhasShutter = False\r\nName = LodeStar\r\n", Ui.Info( form ) );
+                SetExposure( form, "radioButtonMs", 50 );
+                Ui.Click( form, "buttontakeImage" );
+                Assert.EndsWith( "Read result = " + lodeStarPixels + "\r\n", Ui.Info( form ) );
+            }
+        }
+        finally {
+            Environment.SetEnvironmentVariable( "SXUSB_UNREADABLE", null );
         }
     }
 

@@ -62,11 +62,13 @@ namespace CsdkTester
         private sxModels modelData = new sxModels();
         private int numberOfCameras = 0;
         private int selectedCamera = 0;
+        private int[] comboCameraIndex = new int[maxNumberOfCameras];
         private System.ComponentModel.IContainer components = null;
         private void Form1_Load(object sender, System.EventArgs e)
         {
             buttonShutter.Enabled = false;
             buttonSetTime.Enabled = false;
+            buttontakeImage.Enabled = buttonExpRead.Enabled = buttonGated.Enabled = false;
             updateTime();
             label2.Text = "DLL Version " + info.dllVersion;
             for (int i = 0; i < maxNumberOfCameras; i++) cameraImageData[i] = camImgData;
@@ -109,7 +111,7 @@ namespace CsdkTester
                         if (cameraInfo[i].hasShutter) textBoxInfo.Text +="Shutter ";
                         if (cameraInfo[i].isInterlaced) textBoxInfo.Text +="Interlaced CCD ";
                         textBoxInfo.Text += "\r\n\r\n";
-                        comboBoxCamera.Items.Add(cameraInfo[i].cameraName);
+                        comboCameraIndex[comboBoxCamera.Items.Add(cameraInfo[i].cameraName)] = i;
                     }
                 }
                 labelSelect.Visible = true;
@@ -121,12 +123,13 @@ namespace CsdkTester
         private void comboBoxCamera_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             buttonSetTime.Enabled = true;
+            buttontakeImage.Enabled = buttonExpRead.Enabled = buttonGated.Enabled = true;
             timer1.Enabled = false;
             checkBoxCooler.Checked = false;
             checkBoxCooler.Enabled = false;
             buttonShutter.Enabled = false;
 
-            selectedCamera = comboBoxCamera.SelectedIndex;
+            selectedCamera = comboCameraIndex[comboBoxCamera.SelectedIndex];
             textBoxInfo.Text +="selectedCamera = " + selectedCamera + "\r\n";
             textBoxInfo.Text +="hasShutter = " + cameraInfo[selectedCamera].hasShutter + "\r\n";
             textBoxInfo.Text +="Name = " + cameraInfo[selectedCamera].cameraName + "\r\n";
