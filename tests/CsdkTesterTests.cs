@@ -62,7 +62,7 @@ public class CsdkTesterTests {
 
     [Fact]
     public void ConnectWithoutCamerasSaysSo() {
-        Ui.WithCameras( "0", () => {
+        Ui.WithSetting( "SXUSB_CAMERAS", "0", () => {
             using ( Form1 form = Shown() ) {
                 Ui.Click( form, "buttonConnect" );
                 Assert.EndsWith( "No Sx Cameras found!\r\n", Ui.Info( form ) );
@@ -90,8 +90,7 @@ public class CsdkTesterTests {
 
     [Fact]
     public void SelectingPassesOverACameraWhoseInfoReadFailed() {
-        Environment.SetEnvironmentVariable( "SXUSB_UNREADABLE", "0" );
-        try {
+        Ui.WithSetting( "SXUSB_UNREADABLE", "0", () => {
             using ( Form1 form = Shown() ) {
                 Ui.Click( form, "buttonConnect" );
                 ComboBox cameras = Ui.Get<ComboBox>( form, "comboBoxCamera" );
@@ -102,10 +101,7 @@ public class CsdkTesterTests {
                 Ui.Click( form, "buttontakeImage" );
                 Assert.EndsWith( "Read result = " + lodeStarPixels + "\r\n", Ui.Info( form ) );
             }
-        }
-        finally {
-            Environment.SetEnvironmentVariable( "SXUSB_UNREADABLE", null );
-        }
+        } );
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public class SxSDKCheckTests {
 
     [Fact]
     public void ConnectWithoutCamerasSaysSoAndKeepsTheButton() {
-        Ui.WithCameras( "0", () => {
+        Ui.WithSetting( "SXUSB_CAMERAS", "0", () => {
             using ( Form1 form = Shown() ) {
                 Ui.Click( form, "buttonConnect" );
                 Assert.EndsWith( "No Sx Cameras found!\r\n", Ui.Info( form ) );

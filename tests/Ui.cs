@@ -36,14 +36,14 @@ static class Ui {
             .Select( m => new IntPtr( long.Parse( m.Groups[1].Value ) ) ).ToArray();
     }
 
-    // Runs the action with SXUSB_CAMERAS set, as if that many cameras were plugged in.
-    public static void WithCameras( string count, Action action ) {
-        Environment.SetEnvironmentVariable( "SXUSB_CAMERAS", count );
+    // Runs the action with one of the stand-in driver's settings (SXUSB_CAMERAS, SXUSB_UNREADABLE) set.
+    public static void WithSetting( string variable, string value, Action action ) {
+        Environment.SetEnvironmentVariable( variable, value );
         try {
             action();
         }
         finally {
-            Environment.SetEnvironmentVariable( "SXUSB_CAMERAS", null );
+            Environment.SetEnvironmentVariable( variable, null );
         }
     }
 }
