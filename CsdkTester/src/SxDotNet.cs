@@ -1,24 +1,8 @@
 using System;
-using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Threading;
-
-namespace CsdkTester {
-    static class Program {
-        /// <summary>
-        /// The main entry point for the application.
-        /// </summary>
-        [STAThread]
-        static void Main() {
-            Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault( false );
-            Form1 mainForm = new Form1();
-            Application.Run( mainForm );
-        }
-   }
-}
 
 namespace SxDotNet {
 

@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Forms;
+
+namespace CsdkTester {
+    static class Program {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main() {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault( false );
+            Form1 mainForm = new Form1();
+            Application.Run( mainForm );
+        }
+   }
+}
