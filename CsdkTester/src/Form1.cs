@@ -780,7 +780,7 @@ namespace CsdkTester
 			this.trackBarExposure.Size = new System.Drawing.Size(45, 104);
 			this.trackBarExposure.TabIndex = 0;
 			this.trackBarExposure.TickFrequency = 10;
-            this.trackBarExposure.Value = maxNumberOfCameras;
+			this.trackBarExposure.Value = 20;
 			this.trackBarExposure.ValueChanged += new System.EventHandler(this.trackBarExposure_ValueChanged);
 			// 
 			// timer2
