@@ -188,9 +188,8 @@ namespace CsdkTester
                     sxCoolerPack pack = new sxCoolerPack();
                     pack.camHandle = camHandles[selectedCamera];
                     pack.coolerON = checkBoxCooler.Checked;
-                    pack.setPoint = (float) (((double) normalisedTemperature - 2730.0) / 10.0);
+                    pack.setPoint = (float) ((normalisedTemperature - 2730.0) / 10.0);
                     sxUtilities.cooler(pack);
-                    Boolean temp = pack.coolerState;
                     labelActualTemp.Text = "" + pack.currentTemperature;
                 }
                 else labelActualTemp.Text = "" + sxUtilities.coolerTemp(camHandles[selectedCamera]);
@@ -354,7 +353,7 @@ namespace CsdkTester
         {
             if (numberOfCameras > 0 && timerValue != 0)
             {
-                int result = sxUtilities.setTimer(camHandles[selectedCamera], timerValue);
+                sxUtilities.setTimer(camHandles[selectedCamera], timerValue);
                 timer2.Enabled = true;
             }
         }
