@@ -10,8 +10,7 @@ namespace CsdkTester {
         static void Main() {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault( false );
-            Form1 mainForm = new Form1();
-            Application.Run( mainForm );
+            Application.Run( new Form1() );
         }
    }
 }
