@@ -258,38 +258,38 @@ namespace SxDotNet {
         }
 
         public static sxInfoPack readInfoPack( IntPtr camHandle ) {
-            t_sxccd_params params1 = new t_sxccd_params();
-            IntPtr camParamsPtr = Marshal.AllocHGlobal( Marshal.SizeOf( params1 ) );
+            t_sxccd_params ccdParams = new t_sxccd_params();
+            IntPtr camParamsPtr = Marshal.AllocHGlobal( Marshal.SizeOf( ccdParams ) );
             try {
                 sxInfoPack info = new sxInfoPack();
                 info.result = (int)SxSDKAccess.sxGetCameraParams( camHandle, 0, camParamsPtr );
-                params1 = (t_sxccd_params)Marshal.PtrToStructure( camParamsPtr, typeof( t_sxccd_params ) );
+                ccdParams = (t_sxccd_params)Marshal.PtrToStructure( camParamsPtr, typeof( t_sxccd_params ) );
 
-                info.imageWidth = params1.width;
-                info.imageHeight = params1.height;
-                info.pixelHeight = params1.pix_height;
-                info.pixelWidth = params1.pix_width;
-                info.colorMatrix = params1.color_matrix;
-                info.bitsPerPixel = params1.bits_per_pixel;
-                info.blackPixelsAtStart = params1.hfront_porch;
-                info.blackPixelsAtEnd = params1.hback_porch;
-                info.blackLinesAtStart = params1.vfront_porch;
-                info.blackLinesAtEnd = params1.vback_porch;
+                info.imageWidth = ccdParams.width;
+                info.imageHeight = ccdParams.height;
+                info.pixelHeight = ccdParams.pix_height;
+                info.pixelWidth = ccdParams.pix_width;
+                info.colorMatrix = ccdParams.color_matrix;
+                info.bitsPerPixel = ccdParams.bits_per_pixel;
+                info.blackPixelsAtStart = ccdParams.hfront_porch;
+                info.blackPixelsAtEnd = ccdParams.hback_porch;
+                info.blackLinesAtStart = ccdParams.vfront_porch;
+                info.blackLinesAtEnd = ccdParams.vback_porch;
 
                 // Read extra capabilities and set booleans accordingly.
-                if ( ( params1.extra_caps & 1 ) > 0 ) info.hasStar2K = true;
+                if ( ( ccdParams.extra_caps & 1 ) > 0 ) info.hasStar2K = true;
                 else info.hasStar2K = false;
 
-                if ( ( params1.extra_caps & 4 ) > 0 ) info.hasEEProm = true;
+                if ( ( ccdParams.extra_caps & 4 ) > 0 ) info.hasEEProm = true;
                 else info.hasEEProm = false;
 
-                if ( ( params1.extra_caps & 8 ) > 0 ) info.hasGuider = true;
+                if ( ( ccdParams.extra_caps & 8 ) > 0 ) info.hasGuider = true;
                 else info.hasGuider = false;
 
-                if ( ( params1.extra_caps & 16 ) > 0 ) info.hasCooler = true;
+                if ( ( ccdParams.extra_caps & 16 ) > 0 ) info.hasCooler = true;
                 else info.hasCooler = false;
 
-                if ( ( params1.extra_caps & 32 ) > 0 ) info.hasShutter = true;
+                if ( ( ccdParams.extra_caps & 32 ) > 0 ) info.hasShutter = true;
                 else info.hasShutter = false;
 
                 info.cameraModel = SxSDKAccess.sxGetCameraModel( camHandle );
