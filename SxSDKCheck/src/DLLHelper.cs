@@ -108,7 +108,7 @@ namespace SxSDKCheck
 
         public static sxInfoPack readInfoPack(IntPtr camHandle)
         {
-            int vals;
+            int ver;
             t_sxccd_params ccdInfo = new t_sxccd_params();
             IntPtr ccdPtr = Marshal.AllocHGlobal(Marshal.SizeOf(ccdInfo));
             sxInfoPack pack = new sxInfoPack();
@@ -125,7 +125,7 @@ namespace SxSDKCheck
             pack.imageHeight = ccdInfo.height;
             pack.pixelHeight = ccdInfo.pix_height;
             pack.pixelWidth = ccdInfo.pix_width;
-            pack.colorMatrix = (int)ccdInfo.color_matrix;
+            pack.colorMatrix = ccdInfo.color_matrix;
             pack.bitsPerPixel = ccdInfo.bits_per_pixel;
             pack.blackPixelsAtStart = ccdInfo.hfront_porch;
             pack.blackPixelsAtEnd = ccdInfo.hback_porch;
@@ -139,9 +139,9 @@ namespace SxSDKCheck
             pack.cameraModel = SxSDKAccess.sxGetCameraModel(camHandle);
             pack.cameraName = getModelName(pack.cameraModel);
             pack.buildNumber = 0;
-            vals = (int)SxSDKAccess.sxGetFirmwareVersion(camHandle);
-            pack.upperFirmwareVersion = vals >> 16;
-            pack.lowerFirmwareVersion = vals & 0xffff;
+            ver = (int)SxSDKAccess.sxGetFirmwareVersion(camHandle);
+            pack.upperFirmwareVersion = ver >> 16;
+            pack.lowerFirmwareVersion = ver & 0xffff;
             if (pack.upperFirmwareVersion >= 1 & pack.lowerFirmwareVersion >= 16) pack.buildNumber = SxSDKAccess.sxGetBuildNumber(camHandle);
             return pack;
         }
